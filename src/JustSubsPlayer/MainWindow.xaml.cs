@@ -133,9 +133,7 @@ namespace JustSubsPlayer
             // Rebases the clock so playback position equals the chosen cue's start.
             dateBegin = DateTime.Now - data[index].timeStart;
 
-            // Index is reset to 0 whatever cue was chosen; Timer_Tick then catches up through cues
-            // whose times are already past.
-            this.index = 0;
+            this.index = index;
             active = false;
 
             Timer_Tick();

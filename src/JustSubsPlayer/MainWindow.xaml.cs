@@ -29,6 +29,11 @@ namespace JustSubsPlayer
         bool playing = false; //boton play/pause
 
         /// <summary>
+        /// Position at which Stop() was called; while paused, Play, &lt; and &gt; continue from it.
+        /// </summary>
+        TimeSpan pausedPosition;
+
+        /// <summary>
         /// Set while code moves Slider1 itself, so ValueChanged does not restart playback.
         /// </summary>
         bool changingSliderValue = false;
@@ -143,7 +148,6 @@ namespace JustSubsPlayer
         {
             timer.Stop();
 
-            playing = true;
             // Last cue starting at or before position; -1 means the position precedes the first
             // cue.
             int index = data.FindLastIndex(s => s.timeStart <= position);
@@ -154,6 +158,7 @@ namespace JustSubsPlayer
                 return;
             }
 
+            playing = true;
             this.index = index;
             dateBegin = DateTime.Now - position;
 
@@ -218,17 +223,17 @@ namespace JustSubsPlayer
         {
             timer.Stop();
 
+            if (playing)
+            {
+                pausedPosition = DateTime.Now - dateBegin;
+            }
             playing = false;
             UpdatePlayButtonText();
         }
         public void Resume()
         {
-            // Restarts with the previous Interval while dateBegin is unchanged, so the paused time
-            // counts as elapsed.
-            timer.Start();
-
-            playing = true;
-            UpdatePlayButtonText();
+            // Rebases the clock on the paused position, so the paused time does not count.
+            Start(pausedPosition);
         }
 
         private void UpdatePlayButtonText()
@@ -321,12 +326,12 @@ namespace JustSubsPlayer
         private void btnForward_Click(object sender, RoutedEventArgs e)
         {
             // Skips a third of a second ahead of the current position; back uses the same step.
-            Start((DateTime.Now - dateBegin).Add(TimeSpan.FromMilliseconds(+333)));
+            Start((playing ? DateTime.Now - dateBegin : pausedPosition).Add(TimeSpan.FromMilliseconds(+333)));
         }
 
         private void btnBack_Click(object sender, RoutedEventArgs e)
         {
-            Start((DateTime.Now - dateBegin).Add(TimeSpan.FromMilliseconds(-333)));
+            Start((playing ? DateTime.Now - dateBegin : pausedPosition).Add(TimeSpan.FromMilliseconds(-333)));
         }
 
         private void Slider2_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)

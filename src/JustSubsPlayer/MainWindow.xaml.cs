@@ -223,12 +223,16 @@ namespace JustSubsPlayer
         {
             timer.Stop();
 
-            if (playing)
-            {
-                pausedPosition = DateTime.Now - dateBegin;
-            }
+            pausedPosition = Position();
             playing = false;
             UpdatePlayButtonText();
+        }
+        /// <summary>
+        /// Playback position: the clock while playing, the position Stop() kept while paused.
+        /// </summary>
+        TimeSpan Position()
+        {
+            return playing ? DateTime.Now - dateBegin : pausedPosition;
         }
         public void Resume()
         {
@@ -326,12 +330,12 @@ namespace JustSubsPlayer
         private void btnForward_Click(object sender, RoutedEventArgs e)
         {
             // Skips a third of a second ahead of the current position; back uses the same step.
-            Start((playing ? DateTime.Now - dateBegin : pausedPosition).Add(TimeSpan.FromMilliseconds(+333)));
+            Start(Position().Add(TimeSpan.FromMilliseconds(+333)));
         }
 
         private void btnBack_Click(object sender, RoutedEventArgs e)
         {
-            Start((playing ? DateTime.Now - dateBegin : pausedPosition).Add(TimeSpan.FromMilliseconds(-333)));
+            Start(Position().Add(TimeSpan.FromMilliseconds(-333)));
         }
 
         private void Slider2_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)

@@ -59,6 +59,7 @@ namespace JustSubsPlayer
             int lineType = 0; //last line
             string text = null;
 
+            using (file)
             while (!file.EndOfStream)
             {
                 string line = file.ReadLine();
@@ -133,6 +134,13 @@ namespace JustSubsPlayer
         public void Start(int index)
         {
             timer.Stop();
+
+            // A file without cues has nothing to play.
+            if (data.Count == 0)
+            {
+                Stop();
+                return;
+            }
 
             playing = true;
             // Rebases the clock so playback position equals the chosen cue's start.
@@ -275,9 +283,9 @@ namespace JustSubsPlayer
             string[] args = Environment.GetCommandLineArgs();
 
             string file = null;
-            // Exactly one argument is taken as the subtitle path; anything else falls back to the
-            // dialog.
-            if (args.Length == 2)
+            // Exactly one argument naming an existing file is taken as the subtitle path; anything
+            // else falls back to the dialog.
+            if (args.Length == 2 && File.Exists(args[1]))
             {
                 file = args[1];
             }

@@ -361,7 +361,7 @@ namespace JustSubsPlayer
             controls.Opacity = 0.2;
         }
 
-        private void Button2_Click(object sender, RoutedEventArgs e)
+        private void btnClose_Click(object sender, RoutedEventArgs e)
         {
             Close();
         }

@@ -262,8 +262,6 @@ namespace JustSubsPlayer
 
         public void ApplySubtitle()
         {
-            Subtitle subtitle = data[index];
-
             changingSliderValue = true;
             Slider1.Value = index;
             changingSliderValue = false;
